@@ -1,6 +1,5 @@
 using System;
 using Xamarin.Forms;
-using App.Resources;
 using System.Threading.Tasks;
 using App.Helpers;
 using System.Linq;

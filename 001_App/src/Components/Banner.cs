@@ -1,5 +1,4 @@
 using System;
-using Data.Model.Person;
 using Xamarin.Forms;
 using SlideOverKit;
 using App.Views;
