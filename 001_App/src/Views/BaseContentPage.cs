@@ -696,11 +696,11 @@ namespace App.Views
         }
 
         /// <summary>
-        /// Runs the platform's default back handling and skips the view stack.
+        /// Does what the back key does: pops the view stack.
         /// </summary>
         public bool PublicOnBackButtonPressed()
         {
-            return base.OnBackButtonPressed();
+            return OnBackButtonPressed();
         }
 
         /// <summary>
