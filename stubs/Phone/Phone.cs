@@ -16,7 +16,7 @@ using Xamarin.Forms.Internals;
 
 namespace Phone
 {
-    public class Phone
+    public class PhoneHost
     {
         public UiThread Ui { get; } = new UiThread();
         public PropertiesFile Properties { get; } = new PropertiesFile(Path.Combine(AppContext.BaseDirectory, "properties.json"));
@@ -44,7 +44,7 @@ namespace Phone
         /// Starts the app as the platform's activity does: --api URL points HttpService at the
         /// server, --ios runs as iOS, --push EVENTID launches it from that event's notification.
         /// </summary>
-        public static Phone Start(params string[] args)
+        public static PhoneHost Start(params string[] args)
         {
             string Option(string name, string fallback)
             {
@@ -53,7 +53,7 @@ namespace Phone
             }
             var push = Option("--push", null);
 
-            var phone = new Phone();
+            var phone = new PhoneHost();
             phone.Ui.Failed += e => phone.Show("ERROR " + e);
             Device.PlatformServices = new PlatformServices(args.Contains("--ios") ? Device.iOS : Device.Android, phone.Ui, phone.Show);
             DependencyService.RegisterSingleton<ISystemResourcesProvider>(new SystemResources());
@@ -66,17 +66,23 @@ namespace Phone
             App.App.ScreenHeight = 640;
             HttpService.BaseURI = Option("--api", "http://127.0.0.1:5080/api");
             HttpService.Client = new HttpClient(phone.http);
-            phone.Ui.Invoke(() =>
-            {
-                var app = new App.App(push != null);
-                app.MainPage.IsPlatformEnabled = true;
-                app.SendStart();
-            });
+            phone.Launch(push != null);
             if (push != null)
                 phone.Run("push " + push);
             phone.Settle();
             return phone;
         }
+
+        /// <summary>
+        /// Creates and starts the app as the platform's activity does; load shows loading first,
+        /// as when launched from a notification.
+        /// </summary>
+        public void Launch(bool load) => Ui.Invoke(() =>
+        {
+            var app = new App.App(load);
+            app.MainPage.IsPlatformEnabled = true;
+            app.SendStart();
+        });
 
         /// <summary>
         /// Runs one command, waits until the app has settled and returns what was shown meanwhile

@@ -9,9 +9,9 @@ namespace Phone
 {
     public class FacebookLogin : App.Services.IFacebookLogin
     {
-        readonly Phone phone;
+        readonly PhoneHost phone;
 
-        public FacebookLogin(Phone phone) => this.phone = phone;
+        public FacebookLogin(PhoneHost phone) => this.phone = phone;
 
         public void Connect() => phone.Ask("Facebook sign-in: type id, name, e-mail", answer =>
         {
@@ -23,9 +23,9 @@ namespace Phone
 
     public class GmailLogin : App.Services.IGmailLogin
     {
-        readonly Phone phone;
+        readonly PhoneHost phone;
 
-        public GmailLogin(Phone phone) => this.phone = phone;
+        public GmailLogin(PhoneHost phone) => this.phone = phone;
 
         public void Connect() => phone.Ask("Google sign-in: type id, name, e-mail", answer =>
         {
