@@ -8,6 +8,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using App.Helpers;
 using App.UI;
 using App.Views;
@@ -213,14 +214,16 @@ namespace Phone
         public void Ask(string prompt, Action<string> answer) => question = (prompt, answer);
 
         /// <summary>
-        /// Waits until the UI thread has nothing to do and no request is on its way.
+        /// Waits until the UI thread has nothing to do and no request is on its way, neither a
+        /// task of HttpService nor a call through the phone's HTTP stack.
         /// </summary>
         public void Settle()
         {
+            var tasks = typeof(HttpService).GetProperties().Where(property => typeof(Task).IsAssignableFrom(property.PropertyType)).ToList();
             var quietSince = DateTime.UtcNow;
             for (var deadline = DateTime.UtcNow.AddSeconds(20); DateTime.UtcNow < deadline; Thread.Sleep(10))
             {
-                if (!Ui.IsIdle || !http.IsIdle)
+                if (!Ui.IsIdle || !http.IsIdle || tasks.Any(property => property.GetValue(null) is Task task && !task.IsCompleted))
                     quietSince = DateTime.UtcNow;
                 else if (DateTime.UtcNow - quietSince > TimeSpan.FromMilliseconds(150))
                     return;

@@ -1,0 +1,127 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Data.ViewModel.Mobile;
+using Xunit;
+using static Tests.Fixture;
+
+namespace Tests
+{
+    public class BookingTests
+    {
+        static Data.Model.Service Service(string name) => ServerData.Services.Single(s => s.Name == name);
+        static Data.Model.Worker Worker(string name) => ServerData.Workers.Single(w => w.Name == name);
+
+        static IEnumerable<string> FreeHours(string service, string worker, DateTime day, params PeriodViewModel[] taken) =>
+            ServerData.FreeTimes(ServerData.Users[0], Service(service), Worker(worker), day, taken).Select(time => time.Hour.ToString()).Distinct();
+
+        [Fact]
+        public void J7_BookAServiceWithAWorkerAndReserveAProduct()
+        {
+            Ready(true);
+            Run("tap Agendar", "tap + Serviço", "tap Selecionar serviço");
+            var screen = Run("tap Escova");
+            Assert.Equal("AppointmentView", Page(screen));
+            Assert.DoesNotContain("Selecionar funcionário (disabled)", screen);
+
+            screen = Run("tap Selecionar funcionário");
+            Assert.Contains("Bruno Lima", screen);
+            Assert.DoesNotContain("Carla Mendes", screen);
+            screen = Run("tap Bruno Lima");
+            Assert.Equal("AppointmentView", Page(screen));
+            Assert.DoesNotContain("date: " + DateTime.Today.ToString("yyyy-MM-dd") + " (disabled)", screen);
+
+            var day = WorkDay(3);
+            screen = Run("date " + day.ToString("yyyy-MM-dd"));
+            Assert.Equal(FreeHours("Escova", "Bruno Lima", day), Items(screen, "Hora"));
+            var hour = Items(screen, "Hora").First();
+            var minute = Items(Run("pick Hora " + hour), "Minuto").First();
+            Assert.Contains("Reservar produtos", Run("pick Minuto " + minute, "tap Seguinte"));
+
+            Assert.DoesNotContain("ALERT", Run("type Quantidade muitos", "tap Adicionar"));
+            Assert.Contains("ALERT Sucesso: Produto adicionado ao agendamento", Run("type Quantidade 2", "tap Adicionar"));
+            Run("answer Voltar pra lista", "tap Adicionar", "answer Voltar pra lista");
+            Assert.Contains("ALERT Sucesso: O agendamento foi realizado", Run("tap Finalizar"));
+            Assert.Equal("HomeView", Page(Run("answer Fechar")));
+
+            var start = day.AddHours(int.Parse(hour)).AddMinutes(int.Parse(minute));
+            var order = ServerData.Orders.Single(o => o.Services.Any(s => s.Start == start && s.WorkerID == Worker("Bruno Lima").ID));
+            Assert.Equal(Service("Escova").ID, order.Services.Single().ServiceID);
+            var product = order.Products.Single();
+            Assert.Equal(ServerData.Products[0].ID, product.ProductID);
+            Assert.Equal(4, product.Quantity);
+            Assert.Equal(Service("Escova").Value + 4 * ServerData.Products[0].Value, order.TotalPrice);
+
+            Assert.Contains(start.ToString("dd/MM/yy - HH:mm"), Run("tap menu.svg", "tap Meu perfil"));
+        }
+
+        [Fact]
+        public void BookingLines_OneIncompleteAtATime_OtherLinesAndNoticeTaken_CloseIconRemoves()
+        {
+            Ready(true);
+            Run("tap Agendar", "tap + Serviço");
+            Assert.Contains("ALERT Erro: Preencha todos os dados ultimo serviço adicionado antes de continuar.", Run("tap + Serviço"));
+            Run("answer Fechar");
+
+            var day = WorkDay(5);
+            Run("tap Selecionar serviço", "tap Corte de cabelo", "tap Selecionar funcionário", "tap Carla Mendes");
+            var hour = Items(Run("date " + day.ToString("yyyy-MM-dd")), "Hora").First();
+            var minute = Items(Run("pick Hora " + hour), "Minuto").First();
+            Run("pick Minuto " + minute);
+            var first = new PeriodViewModel(day.AddHours(int.Parse(hour)).AddMinutes(int.Parse(minute)), default);
+            first.End = first.Start.AddMinutes(30);
+
+            // Same worker: the first line's time is taken.
+            Run("tap + Serviço", "tap Selecionar serviço", "tap Manicure", "tap Selecionar funcionário", "tap Carla Mendes");
+            var screen = Run("date " + day.ToString("yyyy-MM-dd"));
+            Assert.Equal(FreeHours("Manicure", "Carla Mendes", day, first), Items(screen, "Hora"));
+
+            // Today: from midnight to now plus the service's notice is taken.
+            var now = DateTime.Now;
+            var notice = new PeriodViewModel(now.Date, new DateTime(now.Year, now.Month, now.Day, now.Hour, now.Minute, 0).AddMinutes(Service("Manicure").AntecedenceRequiredInMinutes));
+            screen = Run("date " + now.ToString("yyyy-MM-dd"));
+            Assert.Equal(FreeHours("Manicure", "Carla Mendes", now, first, notice), Items(screen, "Hora"));
+
+            screen = Run("tap close.svg");
+            Assert.Single(Regex.Matches(screen, "ServiceView"));
+            Assert.Contains("Manicure", screen);
+            Assert.DoesNotContain("Corte de cabelo", screen);
+        }
+
+        [Fact]
+        public void BookingSignedOut_AsksToSignIn_ThenReopens()
+        {
+            Ready(false);
+            Assert.Contains("ALERT Login necessário", Run("tap Agendar"));
+            Assert.Equal("HomeView", Page(Run("answer Cancelar")));
+
+            Run("tap Agendar");
+            Assert.Equal("LoginView", Page(Run("answer Fazer login")));
+            Assert.Equal("AppointmentView", Page(Run("type E-mail " + Email, "type Senha " + Password, "tap Entrar")));
+        }
+
+        [Fact]
+        public void BookingWithoutProducts_IsRegisteredRightAfterSeguinte()
+        {
+            Ready(true);
+            Ready(false);
+            var products = ServerData.Products.ToList();
+            ServerData.Products.Clear();
+            try
+            {
+                Ready(true);
+                Run("tap Agendar");
+                var start = AddLine("Corte de cabelo", "Carla Mendes", WorkDay(6));
+                Assert.Contains("ALERT Sucesso: O agendamento foi realizado", Run("tap Seguinte"));
+                Assert.Equal("HomeView", Page(Run("answer Fechar")));
+                Assert.Contains(ServerData.Orders, order => order.Services.Any(s => s.Start == start) && !order.Products.Any());
+            }
+            finally
+            {
+                ServerData.Products.AddRange(products);
+                Ready(false);
+            }
+        }
+    }
+}

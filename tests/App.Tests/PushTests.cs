@@ -1,0 +1,40 @@
+using App.Views;
+using Xunit;
+using static Tests.Fixture;
+
+namespace Tests
+{
+    public class PushTests
+    {
+        const string Bride = "66666666-0000-4000-8000-000000000002";
+
+        [Fact]
+        public void J12_PushWithOnePageOpenOpensTheEvent()
+        {
+            Ready(true);
+            while (BaseContentPage.Instance.Pages.Count > 1)
+                Run("back");
+
+            var screen = Run("push " + Bride);
+            Assert.Equal("EventView", Page(screen));
+            Assert.Contains("Dia da noiva", screen);
+            Assert.DoesNotContain("LoadingView", screen);
+        }
+
+        [Fact]
+        public void PushWithMorePagesOpen_AsksFirst()
+        {
+            Ready(true);
+            Run("tap menu.svg", "tap Eventos e promoções");
+
+            Assert.Contains("ALERT Novo evento: Um novo evento acabou de ser cadastrado! [Ver mais detalhes][Voltar]", Run("push " + Bride));
+            Assert.Equal("EventsView", Page(Run("answer Voltar")));
+
+            Run("push " + Bride);
+            var screen = Run("answer Ver mais detalhes");
+            Assert.Equal("EventView", Page(screen));
+            Assert.Contains("Dia da noiva", screen);
+            Assert.Equal("EventsView", Page(Run("back")));
+        }
+    }
+}
