@@ -90,6 +90,41 @@ namespace Tests
         }
 
         [Fact]
+        public void BookingATimeTakenMeanwhile_ShowsTheServersMessage_AndGoesHome()
+        {
+            Ready(true);
+            Run("tap Agendar");
+            var start = AddLine("Corte de cabelo", "Carla Mendes", WorkDay(7));
+            var taken = new Data.Model.OrderService { ID = Guid.NewGuid(), ServiceID = Service("Corte de cabelo").ID, WorkerID = Worker("Carla Mendes").ID, Start = start, End = start.AddMinutes(30) };
+            ServerData.Orders.Add(new Data.Model.Order { ID = Guid.NewGuid(), Services = new List<Data.Model.OrderService> { taken }, Products = new List<Data.Model.OrderProduct>() });
+
+            Run("tap Seguinte");
+            var screen = Run("tap Finalizar");
+            Assert.Contains($"ALERT Erro: O horário das {start:HH:mm} de {start:dd/MM} não está mais disponível.", screen);
+            Assert.Equal("HomeView", Page(Run("answer Fechar")));
+            Assert.Single(ServerData.BookedServices, s => s.Start == start);
+        }
+
+        [Fact]
+        public void FreeTimes_KeepToWorkHours_AndClearOfLunchBlocksAndBookings()
+        {
+            var wednesday = DateTime.Today.AddDays(60);
+            while (wednesday.DayOfWeek != DayOfWeek.Wednesday)
+                wednesday = wednesday.AddDays(1);
+            IEnumerable<string> Starts(DateTime day) => ServerData.FreeTimes(ServerData.Users[0], Service("Escova"), Worker("Bruno Lima"), day, new PeriodViewModel[0]).Select(time => time.ToString("HH:mm"));
+
+            // Bruno works 10:00 to 19:00 with lunch at 13:00, and is blocked every Wednesday from 15:00 to 16:30.
+            var free = new[] { "10:00", "10:15", "10:30", "10:45", "11:00", "11:15", "11:30", "11:45", "12:00", "14:00", "16:30", "16:45", "17:00", "17:15", "17:30", "17:45", "18:00" };
+            Assert.Equal(free, Starts(wednesday));
+            Assert.Empty(Starts(wednesday.AddDays(5)));
+            Assert.Contains("15:00", Starts(wednesday.AddDays(1)));
+
+            var booked = new Data.Model.OrderService { ID = Guid.NewGuid(), WorkerID = Worker("Bruno Lima").ID, Start = wednesday.AddHours(17), End = wednesday.AddHours(18) };
+            ServerData.Orders.Add(new Data.Model.Order { ID = Guid.NewGuid(), Services = new List<Data.Model.OrderService> { booked }, Products = new List<Data.Model.OrderProduct>() });
+            Assert.Equal(free.Take(10).Append("18:00"), Starts(wednesday));
+        }
+
+        [Fact]
         public void BookingSignedOut_AsksToSignIn_ThenReopens()
         {
             Ready(false);
