@@ -12,7 +12,7 @@ namespace Tests
         public void J12_PushWithOnePageOpenOpensTheEvent()
         {
             Ready(true);
-            while (BaseContentPage.Instance.Pages.Count > 1)
+            for (var i = 0; i < 20 && BaseContentPage.Instance.Pages.Count > 1; i++)
                 Run("back");
 
             var screen = Run("push " + Bride);
