@@ -108,10 +108,7 @@ namespace App
                                     Configuration.Events.Add(eve);
                                 }
                                 Views.BaseContentPage.Instance.PushView(new Views.Home.EventView(eventID));
-                                // ShowLoading adds the overlay through the main thread's queue, so
-                                // hiding goes through it too: with the event already cached nothing
-                                // was awaited, and hiding at once would leave the overlay on top.
-                                Device.BeginInvokeOnMainThread(Views.BaseContentPage.Instance.HideLoading);
+                                Views.BaseContentPage.Instance.HideLoading();
                             }
                             catch (Exception) { Device.BeginInvokeOnMainThread(async () => { }); }
                         }

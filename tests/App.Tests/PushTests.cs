@@ -12,12 +12,17 @@ namespace Tests
         public void J12_PushWithOnePageOpenOpensTheEvent()
         {
             Ready(true);
-            for (var i = 0; i < 20 && BaseContentPage.Instance.Pages.Count > 1; i++)
+            for (var pages = BaseContentPage.Instance.Pages.Count; pages > 1; pages--)
                 Run("back");
 
             var screen = Run("push " + Bride);
             Assert.Equal("EventView", Page(screen));
             Assert.Contains("Dia da noiva", screen);
+            Assert.DoesNotContain("LoadingView", screen);
+
+            Run("back");
+            screen = Run("push " + Bride);
+            Assert.Equal("EventView", Page(screen));
             Assert.DoesNotContain("LoadingView", screen);
         }
 

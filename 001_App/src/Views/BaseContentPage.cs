@@ -109,6 +109,10 @@ namespace App.Views
 
         LoadingView loading = new LoadingView();
 
+        // Set by ShowPopup and cleared by HidePopup: a popup whose showing is still queued is not
+        // shown once it has been hidden, as when the awaited work was already done.
+        bool popupWanted;
+
         public BaseContentPage()
         {
             try
@@ -748,8 +752,11 @@ namespace App.Views
 
         public void ShowPopup(View popup)
         {
+            popupWanted = true;
             Device.BeginInvokeOnMainThread(() =>
             {
+                if (!popupWanted)
+                    return;
                 // Clearing the container first means only one popup shows at a time and the
                 // container is never added to the grid twice.
                 HidePopup();
@@ -768,6 +775,7 @@ namespace App.Views
         {
             var grid = base.Content as Grid;
 
+            popupWanted = false;
             PopupContainer.Children.Clear();
             grid.LowerChild(PopupContainer);
             grid.Children.Remove(PopupContainer);
