@@ -55,6 +55,7 @@ namespace Tests
             var client = ServerData.Clients.Single(c => c.Email == email);
             Assert.Equal("Nova Cliente", client.Name);
             Assert.Equal(Store.Hash("segredo1", client.Salt), client.Hash);
+            Run("tap menu.svg", "tap Logout");
         }
 
         [Fact]
