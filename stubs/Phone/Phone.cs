@@ -122,18 +122,26 @@ namespace Phone
         void Do(string verb, string rest)
         {
             var page = BaseContentPage.Instance;
+            // A trailing #N reaches the Nth of the matching elements, in screen order.
+            int? nth = null;
+            var mark = rest.LastIndexOf(" #");
+            if (mark >= 0 && int.TryParse(rest.Substring(mark + 2), out var n) && n > 0)
+            {
+                nth = n;
+                rest = rest.Substring(0, mark).Trim();
+            }
             var pair = rest.Split(' ', 2);
             var value = pair.Length > 1 ? pair[1] : "";
             switch (verb)
             {
                 case "tap":
-                    Tap(rest);
+                    Tap(rest, nth);
                     break;
                 case "type":
-                    Use<Entry>(entry => Same(entry.Placeholder, pair[0]), pair[0], entry => entry.Text = value);
+                    Use<Entry>(entry => Same(entry.Placeholder, pair[0]), pair[0], nth, entry => entry.Text = value);
                     break;
                 case "pick":
-                    Use<Picker>(picker => Same(picker.Title, pair[0]), pair[0], picker =>
+                    Use<Picker>(picker => Same(picker.Title, pair[0]), pair[0], nth, picker =>
                     {
                         var index = picker.Items.IndexOf(value);
                         if (index < 0)
@@ -143,7 +151,7 @@ namespace Phone
                     });
                     break;
                 case "date":
-                    Use<DatePicker>(picker => true, "date", picker => picker.Date = DateTime.Parse(rest));
+                    Use<DatePicker>(picker => true, "date", null, picker => picker.Date = DateTime.Parse(rest));
                     break;
                 case "back":
                     if (!page.SendBackButtonPressed())
@@ -168,39 +176,42 @@ namespace Phone
                     Application.Current.SavePropertiesAsync();
                     break;
                 default:
-                    Show("commands: tap TEXT, type PLACEHOLDER TEXT, pick TITLE ITEM, date YYYY-MM-DD, back, push EVENTID, answer TEXT, look, quit");
+                    Show("commands: tap TEXT, type PLACEHOLDER TEXT, pick TITLE ITEM (each may end in #N), date YYYY-MM-DD, back, push EVENTID, answer TEXT, look, quit");
                     break;
             }
         }
 
         /// <summary>
         /// Taps a Button by its text, or else the nearest tappable element holding that text, icon
-        /// file name or type name.
+        /// file name or type name; the first that can be used, or the Nth when given.
         /// </summary>
-        void Tap(string text)
+        void Tap(string text, int? nth)
         {
             var targets = Elements().Where(element => Holds(element, text))
                 .Select(element => element is Button ? element : Ancestors(element).FirstOrDefault(IsTappable))
-                .Where(target => target != null).ToList();
-            var found = targets.FirstOrDefault(IsEnabled);
+                .Where(target => target != null).Distinct().ToList();
+            var found = Choose(targets, nth);
             if (found is Button button)
                 ((IButtonController)button).SendClicked();
             else if (found is View view)
                 foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList())
                     tap.SendTapped(view);
             else
-                Show(targets.Any() ? $"refused: \"{text}\" is disabled" : $"nothing to tap: \"{text}\"");
+                Show(targets.Count >= (nth ?? 1) ? $"refused: \"{text}\" is disabled" : $"nothing to tap: \"{text}\"");
         }
 
-        void Use<T>(Func<T, bool> match, string name, Action<T> action) where T : View
+        void Use<T>(Func<T, bool> match, string name, int? nth, Action<T> action) where T : View
         {
             var found = Elements().OfType<T>().Where(match).ToList();
-            var target = found.FirstOrDefault(IsEnabled);
+            var target = Choose(found, nth);
             if (target != null)
                 action(target);
             else
-                Show(found.Any() ? $"refused: \"{name}\" is disabled" : $"nothing named \"{name}\"");
+                Show(found.Count >= (nth ?? 1) ? $"refused: \"{name}\" is disabled" : $"nothing named \"{name}\"");
         }
+
+        static T Choose<T>(List<T> found, int? nth) where T : Element =>
+            (nth == null ? found : found.Skip(nth.Value - 1).Take(1)).FirstOrDefault(IsEnabled);
 
         public void Show(string line)
         {

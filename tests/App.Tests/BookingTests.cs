@@ -42,16 +42,16 @@ namespace Tests
             Assert.DoesNotContain("ALERT", Run("type Quantidade muitos", "tap Adicionar"));
             Assert.Contains("ALERT Sucesso: Produto adicionado ao agendamento", Run("type Quantidade 2", "tap Adicionar"));
             Run("answer Voltar pra lista", "tap Adicionar", "answer Voltar pra lista");
+            Assert.Contains("ALERT Sucesso", Run("type Quantidade 3 #2", "tap Adicionar #2"));
+            Run("answer Voltar pra lista");
             Assert.Contains("ALERT Sucesso: O agendamento foi realizado", Run("tap Finalizar"));
             Assert.Equal("HomeView", Page(Run("answer Fechar")));
 
             var start = day.AddHours(int.Parse(hour)).AddMinutes(int.Parse(minute));
             var order = ServerData.Orders.Single(o => o.Services.Any(s => s.Start == start && s.WorkerID == Worker("Bruno Lima").ID));
             Assert.Equal(Service("Escova").ID, order.Services.Single().ServiceID);
-            var product = order.Products.Single();
-            Assert.Equal(ServerData.Products[0].ID, product.ProductID);
-            Assert.Equal(4, product.Quantity);
-            Assert.Equal(Service("Escova").Value + 4 * ServerData.Products[0].Value, order.TotalPrice);
+            Assert.Equal(new[] { (ServerData.Products[0].ID, 4), (ServerData.Products[1].ID, 3) }, order.Products.Select(p => (p.ProductID.Value, p.Quantity)));
+            Assert.Equal(Service("Escova").Value + 4 * ServerData.Products[0].Value + 3 * ServerData.Products[1].Value, order.TotalPrice);
 
             Assert.Contains(start.ToString("dd/MM/yy - HH:mm"), Run("tap menu.svg", "tap Meu perfil"));
         }
