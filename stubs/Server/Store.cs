@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
+using System.Text;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using Data.Model;
@@ -26,9 +27,9 @@ namespace Server
         public List<Order> Orders { get; set; } = new List<Order>();
 
         /// <summary>
-        /// Access tokens issued, each mapped to its client.
+        /// The key that signs access tokens, base64; kept in data.json, so a token outlives a restart.
         /// </summary>
-        public Dictionary<string, Guid> Tokens { get; } = new Dictionary<string, Guid>();
+        public string TokenKey { get; set; }
         public List<ErrorViewModel> Errors { get; } = new List<ErrorViewModel>();
 
         public static Store Load(string path)
@@ -39,21 +40,31 @@ namespace Server
 
         public IEnumerable<OrderService> BookedServices => Orders.SelectMany(order => order.Services);
 
+        /// <summary>
+        /// A token "client ID.expiry ticks.signature" that carries the client and its expiry.
+        /// </summary>
         public JSONWebToken IssueToken(Client client)
         {
-            var token = Convert.ToBase64String(RandomNumberGenerator.GetBytes(32));
-            Tokens[token] = client.ID;
-            return new JSONWebToken { AccessToken = token, ExpireDate = DateTime.UtcNow.AddDays(30) };
+            var expires = DateTime.UtcNow.AddDays(30);
+            var claims = $"{client.ID}.{expires.Ticks}";
+            return new JSONWebToken { AccessToken = claims + "." + Sign(claims), ExpireDate = expires };
         }
 
+        /// <summary>
+        /// The client of a bearer token that is well formed, signed with TokenKey and not expired; else null.
+        /// </summary>
         public Client ClientOf(string authorization)
         {
             const string scheme = "Bearer ";
-            if (authorization == null || !authorization.StartsWith(scheme, StringComparison.OrdinalIgnoreCase)
-                || !Tokens.TryGetValue(authorization.Substring(scheme.Length), out var clientID))
+            var parts = authorization != null && authorization.StartsWith(scheme, StringComparison.OrdinalIgnoreCase)
+                ? authorization.Substring(scheme.Length).Split('.') : Array.Empty<string>();
+            if (parts.Length != 3 || parts[2] != Sign(parts[0] + "." + parts[1])
+                || !Guid.TryParse(parts[0], out var clientID) || !long.TryParse(parts[1], out var expires) || expires < DateTime.UtcNow.Ticks)
                 return null;
             return Clients.FirstOrDefault(client => client.ID == clientID);
         }
+
+        string Sign(string claims) => Convert.ToBase64String(HMACSHA256.HashData(Convert.FromBase64String(TokenKey), Encoding.UTF8.GetBytes(claims)));
 
         public static string Hash(string password, string salt) =>
             Convert.ToBase64String(Rfc2898DeriveBytes.Pbkdf2(password ?? "", Convert.FromBase64String(salt), 10000, HashAlgorithmName.SHA256, 32));
