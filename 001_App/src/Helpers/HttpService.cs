@@ -14,7 +14,7 @@ namespace App.Helpers
     public static class HttpService
     {
         public static HttpClient Client { get; set; } = new HttpClient();
-        public static string BaseURI { get; set; } = "http://203.0.113.10/api";
+        public static string BaseURI { get; set; } = "https://203.0.113.10/api";
         public static Task<List<EventViewModel>> EventsTask { get; set; } = null;
         public static Task<List<AdsViewModel>> AdsTask { get; set; } = null;
         public static RequestStats AdsStats { get; set; } = new RequestStats();
