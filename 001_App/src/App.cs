@@ -105,12 +105,19 @@ namespace App
                                     // request for this ID.
                                     Helpers.HttpService.EventTask = null;
                                     var eve = await Helpers.HttpService.GetEvent(eventID);
-                                    Configuration.Events.Add(eve);
+                                    // A failed fetch gives null, which is not cached; the view
+                                    // below then finds no event and throws.
+                                    if (eve != null)
+                                        Configuration.Events.Add(eve);
                                 }
                                 Views.BaseContentPage.Instance.PushView(new Views.Home.EventView(eventID));
                                 Views.BaseContentPage.Instance.HideLoading();
                             }
-                            catch (Exception) { Device.BeginInvokeOnMainThread(async () => { }); }
+                            catch (Exception ex)
+                            {
+                                Views.BaseContentPage.Instance.HideLoading();
+                                await App.Error(ex.Message, ex.StackTrace);
+                            }
                         }
                         else
                         {
@@ -119,21 +126,33 @@ namespace App
                                 return;
 
                             Views.BaseContentPage.Instance.ShowLoading();
-                            var eventID = Guid.Parse(e.CustomData["eventID"]);
-                            Helpers.HttpService.EventTask = null;
-                            var eventView = await Helpers.HttpService.GetEvent(eventID);
-                            Helpers.HttpService.EventTask = null;
-                            // The add is skipped when the event list was never loaded. The view
-                            // still receives the fetched event directly.
-                            Configuration.Events?.Add(eventView);
-                            
-                            // Page changes are marshalled to the UI thread because the alert
-                            // callback may resume elsewhere.
-                            Device.BeginInvokeOnMainThread(() =>
+                            try
                             {
-                                Views.BaseContentPage.Instance.PushView(new Views.Home.EventView(eventView));
+                                var eventID = Guid.Parse(e.CustomData["eventID"]);
+                                Helpers.HttpService.EventTask = null;
+                                var eventView = await Helpers.HttpService.GetEvent(eventID);
+                                Helpers.HttpService.EventTask = null;
+                                // Built here so a failed fetch (null) throws into the catch below.
+                                var page = new Views.Home.EventView(eventView);
+                                // The add is skipped when the event list was never loaded or
+                                // already holds the event. The view still receives the fetched
+                                // event directly.
+                                if (Configuration.Events?.Any(d => d.ID == eventID) == false)
+                                    Configuration.Events.Add(eventView);
+
+                                // Page changes are marshalled to the UI thread because the alert
+                                // callback may resume elsewhere.
+                                Device.BeginInvokeOnMainThread(() =>
+                                {
+                                    Views.BaseContentPage.Instance.PushView(page);
+                                    Views.BaseContentPage.Instance.HideLoading();
+                                });
+                            }
+                            catch (Exception ex)
+                            {
                                 Views.BaseContentPage.Instance.HideLoading();
-                            });
+                                await App.Error(ex.Message, ex.StackTrace);
+                            }
                         }
                     };
                 }

@@ -7,6 +7,7 @@ namespace Tests
     public class PushTests
     {
         const string Bride = "66666666-0000-4000-8000-000000000002";
+        const string Unknown = "66666666-0000-4000-8000-000000000009";
 
         [Fact]
         public void J12_PushWithOnePageOpenOpensTheEvent()
@@ -24,6 +25,14 @@ namespace Tests
             screen = Run("push " + Bride);
             Assert.Equal("EventView", Page(screen));
             Assert.DoesNotContain("LoadingView", screen);
+
+            // A malformed or unknown event ID: the loading hides, the error is reported, nothing is cached.
+            Run("back");
+            var errors = ServerData.Errors.Count;
+            Assert.DoesNotContain("LoadingView", Run("push nonsense"));
+            Assert.Equal(errors + 1, ServerData.Errors.Count);
+            Run("push " + Unknown);
+            Assert.DoesNotContain(null, App.Configuration.Events);
         }
 
         [Fact]
@@ -40,6 +49,11 @@ namespace Tests
             Assert.Equal("EventView", Page(screen));
             Assert.Contains("Dia da noiva", screen);
             Assert.Equal("EventsView", Page(Run("back")));
+
+            Run("push " + Unknown);
+            screen = Run("answer Ver mais detalhes");
+            Assert.Equal("EventsView", Page(screen));
+            Assert.DoesNotContain("LoadingView", screen);
         }
     }
 }
