@@ -40,6 +40,7 @@ namespace Tests
             Assert.Contains("Reservar produtos", Run("pick Minuto " + minute, "tap Seguinte"));
 
             Assert.DoesNotContain("ALERT", Run("type Quantidade muitos", "tap Adicionar"));
+            Assert.DoesNotContain("ALERT", Run("type Quantidade 0", "tap Adicionar"));
             Assert.Contains("ALERT Sucesso: Produto adicionado ao agendamento", Run("type Quantidade 2", "tap Adicionar"));
             Run("answer Voltar pra lista", "tap Adicionar", "answer Voltar pra lista");
             Assert.Contains("ALERT Sucesso", Run("type Quantidade 3 #2", "tap Adicionar #2"));

@@ -136,9 +136,9 @@ namespace App.Components
 
                     {
 
-                        // Only whole numbers pass; empty or non-numeric text leaves the order
-                        // unchanged and shows no message.
-                        if (!int.TryParse(quantity.Text, out var qtd))
+                        // Only positive whole numbers pass; empty, non-numeric, zero or negative
+                        // text leaves the order unchanged and shows no message.
+                        if (!int.TryParse(quantity.Text, out var qtd) || qtd <= 0)
                             return;
 
                         // Only order lines with a positive total count as a match, so a line for
