@@ -22,7 +22,8 @@ namespace App.Views.Home
 
         /// <summary>
         /// Each handler attached here belongs to one ServiceView that has not yet completed; it
-        /// returns true and detaches itself once that service's Complete() succeeds.
+        /// returns true and detaches itself once that service's Complete() succeeds, and is
+        /// detached when that service is removed.
         /// </summary>
         public event Func<bool> NewService;
 
@@ -96,18 +97,20 @@ namespace App.Views.Home
 
                     Services.Add(service);
 
+                    Func<bool> action = null;
+
                     service.Cancel += () =>
                     {
                         Services.Remove(service);
                         this.content.Children.Remove(service);
+                        // A removed service no longer completes itself on the next add.
+                        NewService -= action;
 
                         // The Count check keeps the button disabled after the last service is
                         // removed, because All() is true on an empty list.
                         confirmationButton.IsEnabled = Services.All(d => d.IsCompleted) && Services.Count > 0;
                         return;
                     };
-
-                    Func<bool> action = null;
 
                     // Declared first as null so the lambda can refer to itself and unsubscribe
                     // from NewService.
@@ -161,6 +164,7 @@ namespace App.Views.Home
 
         protected override void OnParentSet()
         {
+            base.OnParentSet();
         }
     }
 }
