@@ -20,12 +20,12 @@ namespace App
             static List<ProductViewModel> products;
             static List<EventViewModel> events;
             static List<AdsViewModel> ads;
-            static UserViewModel fy;
+            static UserViewModel user;
             /// <summary>
-            /// User is read-only here; nothing in this file assigns fy, so it stays null unless set
+            /// User is read-only here; nothing in this file assigns user, so it stays null unless set
             /// elsewhere in this partial class.
             /// </summary>
-            public static UserViewModel User { get { return fy; } }
+            public static UserViewModel User { get { return user; } }
             /// <summary>
             /// Setting Client, even to null, marks the profile step completed; the flag is set
             /// after the field so a reader seeing it completed finds the value stored.

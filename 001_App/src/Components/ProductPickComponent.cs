@@ -9,7 +9,7 @@ namespace App.Components
 {
     public class ProductPickComponent : StackLayout
     {
-        public static ProductPickComponent Create(ProductViewModel product, bool whitForm = false)
+        public static ProductPickComponent Create(ProductViewModel product, bool withForm = false)
         {
             var view = new ProductPickComponent
             {
@@ -101,7 +101,7 @@ namespace App.Components
             };
 
             // Without the form the card only displays the product and cannot change the order.
-            if (whitForm)
+            if (withForm)
             {
                 var qtdLabel = new Label
                 {

@@ -155,7 +155,7 @@ namespace App.Views
         StackLayout productsButton;
         StackLayout profileButton;
         StackLayout loginButton;
-        StackLayout logouttButton;
+        StackLayout logoutButton;
         void ConfigureMenu()
         {
             var closeButton = new Icon
@@ -179,7 +179,7 @@ namespace App.Views
 
             profileButton = GetItemList("profile.svg", "Meu perfil", Profile, true);
             loginButton = GetItemList("login.svg", "Login", Login, true);
-            logouttButton = GetItemList("logout.svg", "Logout", Logout, true);
+            logoutButton = GetItemList("logout.svg", "Logout", Logout, true);
 
             menuBodyContent = new StackLayout
             {
@@ -257,13 +257,13 @@ namespace App.Views
             menuBodyContent.Children.Remove(servicesButton);
             menuBodyContent.Children.Remove(productsButton);
             menuBodyContent.Children.Remove(profileButton);
-            menuBodyContent.Children.Remove(logouttButton);
+            menuBodyContent.Children.Remove(logoutButton);
             menuBodyContent.Children.Remove(loginButton);
 
             if (Storage.UserLogedIn)
             {
                 menuBodyContent.Children.Add(profileButton);
-                menuBodyContent.Children.Add(logouttButton);
+                menuBodyContent.Children.Add(logoutButton);
             }
             else
             {

@@ -150,7 +150,7 @@ namespace App.Views.Home
         /// <summary>
         /// Same pattern as the Gmail handler, using the IFacebookLogin implementation.
         /// </summary>
-        private async void FacebookButton_Clicked(object a, EventArgs b)
+        private async void FacebookButton_Clicked(object sender, EventArgs e)
         {
             DependencyService.Get<Services.IFacebookLogin>().Connect();
         }

@@ -39,7 +39,7 @@ namespace App.Views.Home {
                 Placeholder = "Senha"
             };
 
-            Button LoginButton = new Button {
+            Button registerButton = new Button {
                 Text = "Cadastrar",
                 TextColor = ColorPalette.White,
                 BackgroundColor = ColorPalette.DarkGreen,
@@ -52,7 +52,7 @@ namespace App.Views.Home {
 
             // All three fields must hold non-whitespace text before Register is called; otherwise
             // only an alert is shown.
-            LoginButton.Clicked += async (sender, e) => {
+            registerButton.Clicked += async (sender, e) => {
                 if (string.IsNullOrWhiteSpace (email.Text) || string.IsNullOrWhiteSpace (pass.Text) || string.IsNullOrWhiteSpace (name.Text)) {
                     await BaseContentPage.Instance.DisplayAlert ("Erro", "Preencha todos os campos", "Fechar");
                 } else {
@@ -71,7 +71,7 @@ namespace App.Views.Home {
 
             Children.Add (BaseContentPage.Instance.ConfigureNavBar ("Cadastro", true, true, ColorPalette.LightBlue));
             Children.Add (main);
-            Children.Add (LoginButton);
+            Children.Add (registerButton);
         }
     }
 }
