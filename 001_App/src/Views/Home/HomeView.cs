@@ -20,7 +20,7 @@ namespace App.Views.Home
         {
             // IDBI is read as base64, and it is decoded each time the stream factory is invoked. A
             // value that is not valid base64 throws at that point.
-            var logo = new Image
+            var background = new Image
             {
                 Source = ImageSource.FromStream(() => new MemoryStream(Convert.FromBase64String(Configuration.User.IDBI))),
                 WidthRequest = App.ScreenWidth,
@@ -30,7 +30,7 @@ namespace App.Views.Home
             };
 
             // Square logo, half the screen width on each side.
-            var logoS = new Image
+            var logo = new Image
             {
                 Source = ImageSource.FromStream(() => new MemoryStream(Convert.FromBase64String(Configuration.User.IDL))),
                 WidthRequest = App.ScreenWidth / 2,
@@ -52,7 +52,7 @@ namespace App.Views.Home
             var container = new StackLayout
             {
                 Children = {
-                    logoS,
+                    logo,
                     Username
                 },
                 Margin = new Thickness(10, 5),
@@ -109,7 +109,7 @@ namespace App.Views.Home
             // image.
             RowDefinitions.Add(new RowDefinition());
             ColumnDefinitions.Add(new ColumnDefinition());
-            Children.Add(logo, 0, 0);
+            Children.Add(background, 0, 0);
             Children.Add(stackLayout, 0, 0);
         }
     }
