@@ -390,7 +390,7 @@ namespace App.Helpers
                 {
                     var request = JsonConvert.SerializeObject(model);
                     requestMessage.Content = new StringContent(request, System.Text.Encoding.UTF8, "application/json");
-                    var response = await Client.SendAsync(requestMessage);
+                    await Client.SendAsync(requestMessage);
                 }
             }
             catch (Exception)

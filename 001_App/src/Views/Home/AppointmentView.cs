@@ -52,8 +52,6 @@ namespace App.Views.Home
 
             confirmationButton.Clicked += ConfirmationButton_Clicked;
 
-            Frame content = new Frame() { HasShadow = false, CornerRadius = 10, Margin = new Thickness(0, 0, 0, 10), Padding = new Thickness(0), BackgroundColor = ColorPalette.White, BorderColor = ColorPalette.LightGray };
-
             Button button = new Button() { BackgroundColor = ColorPalette.LightBlue, TextColor = ColorPalette.White, HorizontalOptions = LayoutOptions.FillAndExpand, Text = " + Serviço", Margin = new Thickness(5, 0, 0, 0) };
 
             Label initialInstruction = new Label()
@@ -114,7 +112,7 @@ namespace App.Views.Home
 
                     // Declared first as null so the lambda can refer to itself and unsubscribe
                     // from NewService.
-                    action = new Func<bool>(() =>
+                    action = () =>
                     {
                         if (service.Complete())
                         {
@@ -124,7 +122,7 @@ namespace App.Views.Home
                         }
 
                         return false;
-                    });
+                    };
 
                     NewService += action;
 

@@ -231,7 +231,6 @@ namespace App.Views.Home {
                 // are reloaded explicitly next.
                 datePicker.Date = DateTime.Now;
                 DateSelected (null, null);
-                var height = (Parent as StackLayout).Height;
                 Scroll.ScrollToAsync (0, Y, false);
                 #endregion
             };
@@ -274,7 +273,6 @@ namespace App.Views.Home {
                 durationLabel.Text = $"Duração total de {link.Service.TimeInMinutes} minutos.";
 
                 #region Recalc
-                var height = (Parent as StackLayout).Height;
                 Scroll.ScrollToAsync (0, Y, false);
                 #endregion
             };
