@@ -376,7 +376,7 @@ namespace App.Views
         public async Task HowToArrive()
         {
             // Android opens Address and every other platform opens AddressIOS.
-            Device.OpenUri(new Uri(Device.RuntimePlatform == "Android" ? Configuration.User.Address : Configuration.User.AddressIOS));
+            Device.OpenUri(new Uri(Device.RuntimePlatform == Device.Android ? Configuration.User.Address : Configuration.User.AddressIOS));
         }
 
         async Task Instagram()

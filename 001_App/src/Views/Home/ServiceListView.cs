@@ -33,7 +33,7 @@ namespace App.Views.Home {
                     Content = service
                 };
                 // Padding is applied only on iOS; other platforms get none.
-                service.Padding = (Device.RuntimePlatform == "iOS") ? 10 : 0;
+                service.Padding = (Device.RuntimePlatform == Device.iOS) ? 10 : 0;
                 // Without performClicks the list is read-only and OnSelected is never raised.
                 if (performClicks) {
                     container.GestureRecognizers.Add (new TapGestureRecognizer () {

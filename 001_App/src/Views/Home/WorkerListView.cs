@@ -33,7 +33,7 @@ namespace App.Views.Home {
                     BorderColor = ColorPalette.ExtraLightGray,
                     Content = worker
                 };
-                worker.Padding = (Device.RuntimePlatform == "iOS") ? 10 : 0;
+                worker.Padding = (Device.RuntimePlatform == Device.iOS) ? 10 : 0;
                 if (performClicks) {
                     container.GestureRecognizers.Add (new TapGestureRecognizer () {
                         Command = new Command (() => {
