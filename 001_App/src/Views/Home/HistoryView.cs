@@ -91,11 +91,9 @@ namespace App.Views.Home
                 Margin = new Thickness(15)
             });
 
-            List<ClientOrderServiceViewModel> list = new List<ClientOrderServiceViewModel>();
-
             // Upcoming bookings come first, soonest at the top; past ones follow, newest first. An
             // order starting exactly at the cutoff counts as past.
-            list = Configuration.OrderServices.Where(d => d.Start > date).OrderBy(d => d.Start).ToList();
+            var list = Configuration.OrderServices.Where(d => d.Start > date).OrderBy(d => d.Start).ToList();
             list.AddRange(Configuration.OrderServices.Where(d => d.Start <= date).OrderByDescending(d => d.Start));
 
             // Orders whose worker or service is not in the loaded lists are dropped, so Service
