@@ -17,7 +17,7 @@ namespace Tests
             ServerData.FreeTimes(ServerData.Users[0], Service(service), Worker(worker), day, taken).Select(time => time.Hour.ToString()).Distinct();
 
         [Fact]
-        public void J7_BookAServiceWithAWorkerAndReserveAProduct()
+        public void BookAServiceWithAWorkerAndReserveAProduct()
         {
             Ready(true);
             Run("tap Agendar", "tap + Serviço", "tap Selecionar serviço");

@@ -7,7 +7,7 @@ namespace Tests
     public class ConversionTests
     {
         [Fact]
-        public void J17_TheAppGetsTheServersEntitiesAsViewModels()
+        public void TheAppGetsTheServersEntitiesAsViewModels()
         {
             Ready(false);
             Ready(true);

@@ -18,7 +18,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J16_ErrorReportReachesTheServerWithUserAndClient()
+        public void ErrorReportReachesTheServerWithUserAndClient()
         {
             Ready(false);
             Ready(true);

@@ -9,7 +9,7 @@ namespace Tests
     public class NavigationTests
     {
         [Fact]
-        public void J5_HomeShowsTheBusinessAndDirections()
+        public void HomeShowsTheBusinessAndDirections()
         {
             var screen = Ready(true);
             Assert.Contains("Salão Modelo", screen);
@@ -18,7 +18,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J6_SideMenuSignedOut()
+        public void SideMenuSignedOut()
         {
             Ready(false);
             var menu = Run("tap menu.svg");
@@ -30,7 +30,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J13_AdBannerOnEveryPageButHomeAndEvents()
+        public void AdBannerOnEveryPageButHomeAndEvents()
         {
             Assert.DoesNotContain("Banner", Ready(true));
             var screen = Run("tap menu.svg", "tap Eventos e promoções");
@@ -43,7 +43,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J15_BackPopsToThePageBefore_ButNotWhileLoading()
+        public void BackPopsToThePageBefore_ButNotWhileLoading()
         {
             Ready(true);
             Run("tap menu.svg", "tap Eventos e promoções", "tap Semana da escova");
@@ -58,7 +58,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J9_ServicesListSignedOut()
+        public void ServicesListSignedOut()
         {
             Ready(false);
             var screen = Run("tap menu.svg", "tap Nossos serviços");
@@ -70,7 +70,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J10_ProductsListSignedOut()
+        public void ProductsListSignedOut()
         {
             Ready(false);
             var screen = Run("tap menu.svg", "tap Nossos produtos");
@@ -83,7 +83,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J11_EventsAndAnEventsPage()
+        public void EventsAndAnEventsPage()
         {
             Ready(false);
             var screen = Run("tap menu.svg", "tap Eventos e promoções");

@@ -20,7 +20,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J8_ProfileListsUpcomingSoonestFirstThenPastNewestFirst_AndCancelsAnUpcomingOne()
+        public void ProfileListsUpcomingSoonestFirstThenPastNewestFirst_AndCancelsAnUpcomingOne()
         {
             Ready(false);
             var client = ServerData.Clients.Single(c => c.Email == Email);

@@ -10,7 +10,7 @@ namespace Tests
         const string Unknown = "66666666-0000-4000-8000-000000000009";
 
         [Fact]
-        public void J12_PushWithOnePageOpenOpensTheEvent()
+        public void PushWithOnePageOpenOpensTheEvent()
         {
             Ready(true);
             for (var pages = BaseContentPage.Instance.Pages.Count; pages > 1; pages--)

@@ -11,7 +11,7 @@ namespace Tests
     public class SignInTests
     {
         [Fact]
-        public void J2_SignInWithEmailAndPassword()
+        public void SignInWithEmailAndPassword()
         {
             Ready(false);
             var screen = Run("tap menu.svg", "tap Login", "type E-mail " + Email, "type Senha " + Password, "tap Entrar");
@@ -44,7 +44,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J3_CreateAnAccount()
+        public void CreateAnAccount()
         {
             Ready(false);
             var email = $"nova{Guid.NewGuid():N}@exemplo.com";
@@ -59,7 +59,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J4_SignInWithFacebookCreatesTheClient_AndWithGmailFindsItByEmail()
+        public void SignInWithFacebookCreatesTheClient_AndWithGmailFindsItByEmail()
         {
             Ready(false);
             var id = "fb-" + Guid.NewGuid().ToString("N");
@@ -76,7 +76,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J14_LogOutDropsTheTokenAndTheDownloads()
+        public void LogOutDropsTheTokenAndTheDownloads()
         {
             Ready(true);
             Run("tap menu.svg", "tap Logout");

@@ -9,7 +9,7 @@ namespace Tests
     public class StartTests
     {
         [Fact]
-        public void J1_SignedOutAndroidStartsAtLogin()
+        public void SignedOutAndroidStartsAtLogin()
         {
             Assert.Equal("LoginView", Page(FirstScreen));
             foreach (var text in new[] { "Image", "E-mail:", "Senha:", "[Entrar]", "[Criar conta]", "[Entrar com facebook]", "[Entrar com gmail]" })
@@ -17,7 +17,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J1_SignedInStartShowsHomeAndDownloadsEverything()
+        public void SignedInStartShowsHomeAndDownloadsEverything()
         {
             // Signing out drops the downloads; signing in fetches only the profile, ads and services.
             Ready(true);
@@ -31,7 +31,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J1_J5_SignedOutIosStartsAtHomeAndDirectsToAddressIOS()
+        public void SignedOutIosStartsAtHomeAndDirectsToAddressIOS()
         {
             Ready(false);
             var android = Xamarin.Forms.Device.PlatformServices;
