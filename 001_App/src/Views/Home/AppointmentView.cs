@@ -95,6 +95,8 @@ namespace App.Views.Home
 
                     Services.Add(service);
 
+                    // Declared first as null so the lambda can refer to itself and unsubscribe
+                    // from NewService, as the Cancel handler below does.
                     Func<bool> action = null;
 
                     service.Cancel += () =>
@@ -110,8 +112,6 @@ namespace App.Views.Home
                         return;
                     };
 
-                    // Declared first as null so the lambda can refer to itself and unsubscribe
-                    // from NewService.
                     action = () =>
                     {
                         if (service.Complete())
